@@ -1,0 +1,7 @@
+using UnityEngine;
+
+[System.Serializable]
+public class CustomData {
+	public int a;
+	public float health;
+}
