@@ -81,7 +81,7 @@ public static class Program {
 		} else if(w.Length == 2 && w[0] == "click" && int.TryParse(w[1], out int n)) {
 			if(n < 1 || n > clouds.Count) return $"no cloud {n}\n";
 			Engine.Frame(step, mouse: true, pressed: clouds[n - 1]);
-		} else if(line.Trim() == "click" || line.Trim() == "esc") {
+		} else if(w.Length == 1 && (w[0] == "click" || w[0] == "esc")) {
 			Engine.Frame(step, w[0] == "esc" ? KeyCode.Escape : KeyCode.None, w[0] == "click");
 		} else {
 			return "commands: wait S, click, click N, esc, resume, about, reset, home\n";
