@@ -151,7 +151,7 @@ public class Manager : MonoBehaviour {
 	private IEnumerator ShiftLoop() {
 		while(true) {
 			yield return new WaitForSeconds(Random.Range(shiftRandBounds.x, shiftRandBounds.y));
-			yield return ShiftWeather(new Vector2(Random.Range(-4.0f, -1.0f), Random.Range(4.0f, 1.0f)), Random.Range(1.0f, 5.0f));
+			yield return ShiftWeather(new Vector2(Random.Range(-4.0f, -1.0f), Random.Range(1.0f, 4.0f)), Random.Range(1.0f, 5.0f));
 		}
 	}
 
